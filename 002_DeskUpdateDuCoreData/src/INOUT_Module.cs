@@ -1,0 +1,13 @@
+using Newtonsoft.Json;
+
+// ReSharper disable once CheckNamespace
+namespace DeskUpdate.DuCore.Data
+{
+    [JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
+    public enum INOUT_Module
+    {
+        DuInstant,
+        DuSetup,
+        DuManager
+    }
+}

@@ -1,0 +1,10 @@
+// ReSharper disable once CheckNamespace
+namespace DeskUpdate.DuCore.Data
+{
+    public class IN_ExecuteSelfUpdate : IN_Base
+    {
+        public INOUT_Module Module;
+        public string CurrentVersion;
+        public string RestartCommand;
+    }
+}

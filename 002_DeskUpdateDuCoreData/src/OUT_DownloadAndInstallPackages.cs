@@ -1,0 +1,7 @@
+// ReSharper disable once CheckNamespace
+namespace DeskUpdate.DuCore.Data
+{
+    public class OUT_DownloadAndInstallPackages : OUT_Base
+    {
+    }
+}

@@ -1,0 +1,8 @@
+// ReSharper disable once CheckNamespace
+namespace DeskUpdate.DuCore.Data
+{
+    public class OUT_GetBiosUpdateProgressInformation : OUT_Base
+    {
+        public int PercentComplete;
+    }
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+
+// ReSharper disable once CheckNamespace
+namespace DeskUpdate.DuCore.Data
+{
+    public class OUT_GetListOfAvailablePackages : OUT_Base
+    {
+        public List<OUT_Package> Packages;
+    }
+}

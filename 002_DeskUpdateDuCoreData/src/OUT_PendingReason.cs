@@ -1,0 +1,13 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+
+namespace DeskUpdate.DuCore.Data
+{
+    [JsonConverter(typeof(StringEnumConverter))]
+    public enum OUT_PendingReason
+    {
+        SetupRequiredReboot,
+        CancelledByUser,
+        WindowsShutdown
+    }
+}

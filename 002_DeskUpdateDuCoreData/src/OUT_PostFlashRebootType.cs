@@ -1,0 +1,12 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+
+namespace DeskUpdate.DuCore.Data
+{
+    [JsonConverter(typeof(StringEnumConverter))]
+    public enum OUT_PostFlashRebootType
+    {
+        reboot,
+        shutdown
+    }
+}

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+
+namespace DuMethods
+{
+	public interface IMethod
+	{
+		string Name { get; }
+
+		IMethodInstance GetInstance(string folder, Dictionary<string, string> attrs);
+		
+		void Init();
+
+		void DoFinalize();
+
+	}
+}

@@ -1,0 +1,7 @@
+namespace DuMethods
+{
+	public interface IMethodInstance
+	{
+		RebootFlags Run();
+	}
+}

@@ -1,0 +1,9 @@
+namespace DuMethods
+{
+	public enum MethodParameterType
+	{
+		Standard,
+		File,
+		Executable
+	}
+}

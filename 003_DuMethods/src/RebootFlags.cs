@@ -1,0 +1,9 @@
+namespace DuMethods
+{
+	public enum RebootFlags
+	{
+		NoReboot,
+		RebootLater,
+		RebootNow
+	}
+}

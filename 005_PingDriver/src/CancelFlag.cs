@@ -1,0 +1,7 @@
+namespace PingDriver
+{
+    static class CancelFlag
+    {
+        public static bool Canceled = false;
+    }
+}
