@@ -1,0 +1,5 @@
+namespace DuProcess {
+	public static class Globals {
+		public static Serilog.ILogger Logger { get; set; }
+	}
+}
