@@ -109,8 +109,8 @@ namespace PingDriver
             switch (oldFlag)
             {
                 case RebootFlags.NoReboot: return newFlag;
-                case RebootFlags.Reboot: return newFlag == RebootFlags.NoReboot ? RebootFlags.Reboot : newFlag;
-                case RebootFlags.RebootImmediately: return RebootFlags.RebootImmediately;
+                case RebootFlags.RebootLater: return newFlag == RebootFlags.NoReboot ? RebootFlags.RebootLater : newFlag;
+                case RebootFlags.RebootNow: return RebootFlags.RebootNow;
             }
 
             throw new Exception("Unknown reboot flag");

@@ -34,10 +34,12 @@ namespace PingDriver
 				{
 					throw new InstallationAlreadyRunningError();
 				}
-				// The flag is set inside the lock, so a second Start always throws; DoInstall
-				// clears it in its finally block.
-				var task = Task.Factory.StartNew(() => DoInstall(requests,continueAfterReboot), TaskCreationOptions.LongRunning);
+				// The flag and the status are set inside the lock before the task starts, so a second
+				// Start always throws and no one reads the last batch's status; DoInstall clears the
+				// flag in its finally block.
 				_isRunning = true;
+				GetProgressInformationResponse.DefaultResponse.Status = "Running";
+				var task = Task.Factory.StartNew(() => DoInstall(requests,continueAfterReboot), TaskCreationOptions.LongRunning);
 
 				return task;
 			}

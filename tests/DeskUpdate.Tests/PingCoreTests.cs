@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using PingDriver;
+using Xunit;
+
+namespace DeskUpdate.Tests
+{
+    public class PingCoreTests : IDisposable
+    {
+        private readonly string _folder = Directory.CreateTempSubdirectory().FullName;
+
+        public PingCoreTests()
+        {
+            Script("step.exe", "echo \"$1\" >> order.txt");
+            Script("slow.exe", "sleep 1\necho \"$1\" >> order.txt");
+            Script("fail.exe", "exit 1");
+            File.WriteAllText(PathOf("installed.txt"), "");
+        }
+
+        public void Dispose() => Directory.Delete(_folder, true);
+
+        private string PathOf(string name) => Path.Combine(_folder, name);
+
+        private void Script(string name, string body)
+        {
+            File.WriteAllText(PathOf(name), "#!/bin/sh\n" + body + "\n");
+            File.SetUnixFileMode(PathOf(name), UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+        }
+
+        private PingCoreProcess Start() => new PingCoreProcess(new Dictionary<string, string> { ["TEMP"] = _folder });
+
+        private string[] Steps() => File.Exists(PathOf("order.txt")) ? File.ReadAllLines(PathOf("order.txt")) : new string[0];
+
+        internal static object Step(string label, int order = 10000, string program = "step.exe")
+            => new { Name = "Application", Order = order, Arguments = new Dictionary<string, string> { ["File"] = program, ["Parameter"] = label } };
+
+        internal static object Sub(int order, params object[] methods) => SubIf("@and()", order, methods);
+
+        internal static object SubIf(string condition, int order, params object[] methods)
+            => new { Condition = condition, Order = order, Methods = methods };
+
+        internal string Package(string name, object[] subPackages, string installCheck = "@not(@and())", string condition = "@and()",
+            bool rebootBefore = false, bool rebootAfter = false, Dictionary<string, string[]> pciIdLists = null)
+        {
+            var package = new
+            {
+                Major = 1, Minor = 0, Class = "Software", Description = name,
+                InstallCheck = installCheck, Condition = condition, SubPackages = subPackages,
+                RebootBefore = rebootBefore, RebootAfter = rebootAfter, PciIdLists = pciIdLists
+            };
+            File.WriteAllText(PathOf(name), JObject.FromObject(package).ToString());
+            return PathOf(name);
+        }
+
+        private object Install(bool continueAfterReboot, params string[] files) => new
+        {
+            GUID = "install", Command = "InstallSoftware", ContinueAfterReboot = continueAfterReboot,
+            InstallPackages = files.Select(it => new { File = it, PackageFolder = _folder })
+        };
+
+        [Fact]
+        public void CheckSoftwareForInstall_TellsInstalledInstallableNotInstallableAndUnreadablePackages()
+        {
+            var files = new[]
+            {
+                Package("installed.json", new[] { Sub(1, Step("a")) }, installCheck: "@fileexists(@path:\"%TEMP%/installed.txt\")"),
+                Package("installable.json", new[] { SubIf("@not(@fileexists(@path:\"%TEMP%/missing.txt\"))", 1, Step("a")) }),
+                Package("not-installable.json", new[] { Sub(1, Step("a")) }, condition: "@fileexists(@path:\"%TEMP%/missing.txt\")"),
+                PathOf("missing.json")
+            };
+
+            using var core = Start();
+            var answer = core.Send(new { GUID = "check-1", Command = "CheckSoftwareForInstall", Files = files });
+
+            Assert.Equal("check-1", (string)answer["GUID"]);
+            Assert.Equal("Accepted", (string)answer["Status"]);
+            Assert.Equal(new[] { "already_installed", "installable", "not_installable", "error" }, answer["Packages"].Select(it => (string)it["Status"]));
+            Assert.Equal(files, answer["Packages"].Select(it => (string)it["File"]));
+            Assert.Contains("Failed to read package description", (string)answer["Packages"][3]["ErrorReason"]);
+        }
+
+        [Fact]
+        public void InstallSoftware_RunsTheSubpackagesOfAllPackagesByOrderAndKeepsAFailedPackagesError()
+        {
+            var first = Package("first.json", new[] { Sub(2, Step("first-2")), Sub(5, Step("first-5")), SubIf("@fileexists(@path:\"%TEMP%/missing.txt\")", 9, Step("skipped")) });
+            var second = Package("second.json", new[] { Sub(1, Step("second-1b", order: 2), Step("second-1a", order: 1)), Sub(5, Step("second-5")) });
+            var failing = Package("failing.json", new[] { Sub(3, Step("fails", program: "fail.exe")), Sub(4, Step("never")) });
+
+            using var core = Start();
+            Assert.Equal("Accepted", (string)core.Send(Install(false, first, second, failing))["Status"]);
+            var progress = core.WaitForInstall();
+
+            Assert.Equal("Done", (string)progress["Status"]);
+            Assert.Equal(3, (int)progress["PackagesDone"]);
+            Assert.Equal(3, (int)progress["PackagesTotal"]);
+            // Lowest order first; a tie goes to the package that waited longer in the queue's tail.
+            Assert.Equal(new[] { "second-1a", "second-1b", "first-2", "first-5", "second-5" }, Steps());
+            var results = progress["InstalledPackageFiles"].ToDictionary(it => (string)it["File"]);
+            Assert.Equal((int)ErrorCode.UnexpectedException, (int)results[failing]["ErrorCode"]);
+            Assert.Contains("return error code 1", (string)results[failing]["ErrorReason"]);
+            Assert.Equal(0, (int)results[first]["ErrorCode"]);
+            Assert.Equal(0, (int)results[second]["ErrorCode"]);
+        }
+
+        [Fact]
+        public void InstallSoftware_HoldsBackRebootBeforePackagesUntilContinueAfterRebootAndAddsUpRebootRequests()
+        {
+            var later = Package("later.json", new[] { Sub(1, Step("later")) }, rebootBefore: true);
+            var now = Package("now.json", new[] { Sub(1, Step("now")) }, rebootAfter: true);
+            var plain = Package("plain.json", new[] { Sub(1, Step("plain")) });
+
+            using var core = Start();
+            core.Send(Install(false, later, now));
+            Assert.Equal("RebootRequiredContinue", (string)core.WaitForInstall()["Status"]);
+            Assert.Equal(new[] { "now" }, Steps());
+
+            core.Send(Install(true, later, plain));
+            Assert.Equal("Done", (string)core.WaitForInstall()["Status"]);
+            Assert.Equal(new[] { "now", "plain", "later" }, Steps());
+
+            core.Send(Install(false, now, plain));
+            Assert.Equal("RebootRequired", (string)core.WaitForInstall()["Status"]);
+        }
+
+        [Fact]
+        public void CancelInstallSoftware_StopsALongInstallBetweenSubpackages()
+        {
+            var slow = Package("slow.json", new[] { Sub(1, Step("1", program: "slow.exe")), Sub(2, Step("2", program: "slow.exe")), Sub(3, Step("3", program: "slow.exe")) });
+
+            using var core = Start();
+            core.Send(Install(false, slow));
+            Assert.Equal("Accepted", (string)core.Send(new { GUID = "cancel", Command = "CancelInstallSoftware" })["Status"]);
+
+            Assert.Equal("Canceled", (string)core.WaitForInstall()["Status"]);
+            Assert.True(Steps().Length < 3);
+        }
+
+        [Fact]
+        public void Requests_AnswerErrorsForAMissingGuidAnUnknownCommandMissingFilesAndASecondInstall()
+        {
+            var slow = Package("slow.json", new[] { Sub(1, Step("1", program: "slow.exe")) });
+
+            using var core = Start();
+            var noGuid = core.Send(new { Command = "GetProgressInformation" });
+            Assert.Equal(("Error", (int)ErrorCode.MissingGuid, "Unknown"), ((string)noGuid["Status"], (int)noGuid["ErrorCode"], (string)noGuid["GUID"]));
+            var unknown = core.Send(new { GUID = "u", Command = "Format" });
+            Assert.Equal(("Error", (int)ErrorCode.UnknownCommand, "u"), ((string)unknown["Status"], (int)unknown["ErrorCode"], (string)unknown["GUID"]));
+            Assert.Equal((int)ErrorCode.FileArgumentMissing, (int)core.Send(new { GUID = "c", Command = "CheckSoftwareForInstall" })["ErrorCode"]);
+
+            core.Send(Install(false, slow));
+            Assert.Equal((int)ErrorCode.InstallationAlreadyRunning, (int)core.Send(Install(false, slow))["ErrorCode"]);
+            Assert.Equal("Done", (string)core.WaitForInstall()["Status"]);
+        }
+    }
+}
