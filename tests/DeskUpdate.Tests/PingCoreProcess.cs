@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Text;
 using Newtonsoft.Json.Linq;
 
@@ -24,6 +26,10 @@ namespace DeskUpdate.Tests
                 RedirectStandardError = true,
                 UseShellExecute = false
             };
+            // The stand-ins of the Windows programs, where the PING core looks for them.
+            var stubs = typeof(PingCoreProcess).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().Single(it => it.Key == "StubsBin").Value;
+            start.Environment["PATH"] = stubs + Path.PathSeparator + start.Environment["PATH"];
+            start.Environment["LD_LIBRARY_PATH"] = stubs;
             foreach (var kv in environment ?? new Dictionary<string, string>())
             {
                 start.Environment[kv.Key] = kv.Value;

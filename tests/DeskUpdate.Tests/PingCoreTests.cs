@@ -30,12 +30,16 @@ namespace DeskUpdate.Tests
             File.SetUnixFileMode(PathOf(name), UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
         }
 
-        private PingCoreProcess Start() => new PingCoreProcess(new Dictionary<string, string> { ["TEMP"] = _folder });
+        private PingCoreProcess Start(string programFolder = null)
+            => new PingCoreProcess(new Dictionary<string, string> { ["TEMP"] = _folder, ["PCI_DEVICES"] = PathOf("pci") }, programFolder);
 
         private string[] Steps() => File.Exists(PathOf("order.txt")) ? File.ReadAllLines(PathOf("order.txt")) : new string[0];
 
         internal static object Step(string label, int order = 10000, string program = "step.exe")
             => new { Name = "Application", Order = order, Arguments = new Dictionary<string, string> { ["File"] = program, ["Parameter"] = label } };
+
+        internal static object Method(string name, params (string Key, string Value)[] arguments)
+            => new { Name = name, Arguments = arguments.ToDictionary(it => it.Key, it => it.Value) };
 
         internal static object Sub(int order, params object[] methods) => SubIf("@and()", order, methods);
 
@@ -153,6 +157,79 @@ namespace DeskUpdate.Tests
             core.Send(Install(false, slow));
             Assert.Equal((int)ErrorCode.InstallationAlreadyRunning, (int)core.Send(Install(false, slow))["ErrorCode"]);
             Assert.Equal("Done", (string)core.WaitForInstall()["Status"]);
+        }
+        [Fact]
+        public void InstallSoftware_RunsInstallMsiRegEditAndDriverThroughTheWindowsProgramStandIns()
+        {
+            File.WriteAllText(PathOf("tool.msi"), "msi");
+            File.WriteAllText(PathOf("settings.reg"), "Windows Registry Editor Version 5.00\r\n\r\n[HKEY_CURRENT_USER\\Software\\Tool]\r\n\"Mode\"=\"fast\"\r\n");
+            File.WriteAllText(PathOf("notes.reg"), "not a registry file");
+            File.WriteAllText(PathOf("lan.inf"), "[Version]");
+            Directory.CreateDirectory(PathOf("wlan"));
+            File.WriteAllText(PathOf("wlan/wlan.inf"), "[Version]");
+            File.CreateSymbolicLink(PathOf("gone.inf"), PathOf("no-such-driver.inf"));
+
+            object Msi(string file) => Method("InstallMsi", ("File", file), ("ignoreReturnCode", "false"), ("Quiet", "true"), ("Norestart", "true"));
+            object Driver(string files, string exclude) => Method("Driver", ("FilesOrPath", files), ("ExcludeFiles", exclude));
+            var packages = new[]
+            {
+                Package("msi.json", new[] { Sub(1, Msi("tool.msi")) }),
+                Package("msi-missing.json", new[] { Sub(1, Msi("missing.msi")) }),
+                Package("reg.json", new[] { Sub(1, Method("RegEdit", ("File", "settings.reg"))) }),
+                Package("reg-bad.json", new[] { Sub(1, Method("RegEdit", ("File", "notes.reg"))) }),
+                Package("driver.json", new[] { Sub(1, Driver("*.inf;wlan", "gone.inf")) }),
+                Package("driver-gone.json", new[] { Sub(1, Driver("*.inf", "")) }),
+                Package("driver-none.json", new[] { Sub(1, Driver("lan.inf;*.sys", "")) })
+            };
+
+            using var core = Start();
+            core.Send(Install(false, packages));
+            var progress = core.WaitForInstall();
+
+            Assert.Equal("Done", (string)progress["Status"]);
+            var errors = progress["InstalledPackageFiles"].ToDictionary(it => Path.GetFileName((string)it["File"]), it => (string)it["ErrorReason"]);
+            Assert.Equal("", errors["msi.json"]);
+            Assert.StartsWith("msiexec.exe /i \"" + PathOf("missing.msi") + "\" /quiet /norestart  returned an error", errors["msi-missing.json"]);
+            Assert.Equal("", errors["reg.json"]);
+            Assert.StartsWith("regedit.exe returned an error", errors["reg-bad.json"]);
+            Assert.Equal("", errors["driver.json"]);
+            Assert.Equal($"Installation of {PathOf("gone.inf")} returned an error", errors["driver-gone.json"]);
+            Assert.Equal($"Failed to find a file for pattern *.sys in {_folder}", errors["driver-none.json"]);
+        }
+
+        [Fact]
+        public void CheckSoftwareForInstall_MatchesPciIdListsWithTheDevicesHardwareIdsAndWithCompatibleIdsWhenSet()
+        {
+            var device = Directory.CreateDirectory(PathOf("pci/0000:00:03.0")).FullName;
+            foreach (var (name, value) in new[] { ("vendor", "0x8086"), ("device", "0x100e"), ("subsystem_vendor", "0x8086"), ("subsystem_device", "0x001e"), ("revision", "0x03"), ("class", "0x020000") })
+            {
+                File.WriteAllText(Path.Combine(device, name), value + "\n");
+            }
+            string PciPackage(string name, params string[] ids)
+                => Package(name, new[] { Sub(1, Step("a")) }, condition: "@pciid(@list:\"net\")", pciIdLists: new Dictionary<string, string[]> { ["net"] = ids });
+            var files = new[]
+            {
+                PciPackage("lan.json", "PCI\\VEN_1022&DEV_2000", "pci\\ven_8086&dev_100e&subsys_001e8086"),
+                PciPackage("wifi.json", "PCI\\VEN_8086&DEV_4232"),
+                PciPackage("class.json", "PCI\\VEN_8086&CC_0200")
+            };
+            var check = new { GUID = "pci", Command = "CheckSoftwareForInstall", Files = files };
+
+            using (var core = Start())
+            {
+                Assert.Equal(new[] { "installable", "not_installable", "not_installable" }, core.Send(check)["Packages"].Select(it => (string)it["Status"]));
+            }
+
+            var program = Directory.CreateDirectory(PathOf("program")).FullName;
+            foreach (var file in Directory.GetFiles(AppContext.BaseDirectory))
+            {
+                File.Copy(file, Path.Combine(program, Path.GetFileName(file)));
+            }
+            File.WriteAllText(Path.Combine(program, "pingCore.json"), "{\"usecompatibleids\": \"true\"}");
+            using (var core = Start(program))
+            {
+                Assert.Equal(new[] { "installable", "not_installable", "installable" }, core.Send(check)["Packages"].Select(it => (string)it["Status"]));
+            }
         }
     }
 }
