@@ -10,7 +10,7 @@ using log4net;
 using System.Reflection;
 using DeskUpdate.UI.Properties;
 using System.Windows.Threading;
-using DeskUpdate.UI.ViewModels.ExceptionDialog;
+using DeskUpdate.UI.ViewModels.Exceptions;
 using DeskUpdate.DuCore.Exceptions;
 using DeskUpdate.DuCore;
 

@@ -7,6 +7,7 @@ using Caliburn.Micro;
 using DeskUpdate.DuCore;
 using DeskUpdate.DuCore.Data;
 using DeskUpdate.DuCore.Data.ConfigBlocks;
+using AutoUpdateCheckSettings = DeskUpdate.DuCore.Data.AutoUpdateCheckSettings;
 using DeskUpdate.UI.Properties;
 using DeskUpdate.UI.ViewModels.Config;
 using DeskUpdate.UI.ViewModels.Panels;
@@ -18,6 +19,8 @@ using DeskUpdate.UI.ViewModels.Panels.Start;
 using DeskUpdate.UI.ViewModels.ProposeInstalled;
 using DeskUpdate.UI.ViewModels.TermsOfService;
 using log4net;
+using ILog = log4net.ILog;
+using LogManager = log4net.LogManager;
 
 namespace DeskUpdate.UI.ViewModels
 {
@@ -43,18 +46,18 @@ namespace DeskUpdate.UI.ViewModels
             Product = DuCore.GetCurrentProductID().Product;
             if (Product != null)
             {
-                IdentifiedProduct = string.Format(Resources.MainWindow_IdentifiedProduct, Product.MarketingName);
+                IdentifiedProduct = string.Format(Resources.MainWindow_IdentifiedProduct, Product.Manufacturer, Product.MarketingName);
             }
            
             // read environment check: required for checking source availability
             OUT_EnvironmentCheck environmentCheck = DuCore.EnvironmentCheck(new List<IN_EnvironmentItem>
                 {
-                    IN_EnvironmentItem.RUNNINGMODULE,
-                    IN_EnvironmentItem.LOCALCONTENT
+                    IN_EnvironmentItem.RunningModule,
+                    IN_EnvironmentItem.LocalContentAvailable
                 });
 
             IsLocalSourceAvailable = environmentCheck.CheckResult.LocalContentAvailable == true;
-            RunningModule = environmentCheck.CheckResult.RunningModule ?? INOUT_Module.DESKUPDATE;
+            RunningModule = environmentCheck.CheckResult.RunningModule ?? INOUT_Module.DuInstant;
             ModuleToUpdateOrInstall = RunningModule;
 
             ConfigBlock config = DuCore.GetConfigBlock();
@@ -95,7 +98,7 @@ namespace DeskUpdate.UI.ViewModels
         /// <remarks>
         /// /startscanweb: start scan when application starts
         /// /settings: open config dialog on startup
-        /// /setscheduledefault: enable daily auto-update check. only evaluated if /settings is set
+        /// /setscheduledefault: enable weekly auto-update check. only evaluated if /settings is set
         /// </remarks>
         private void CheckCommandLine()
         {
@@ -118,7 +121,7 @@ namespace DeskUpdate.UI.ViewModels
                     DuCore.SetCurrentAutoUpdateCheckSettings(new AutoUpdateCheckSettings.IN_CurrentAutoUpdateCheckSettings
                     {
                         AutoUpdateCheckEnable = true,
-                        AutoUpdateCheckInterval = AutoUpdateCheckSettings.AutoUpdateCheckInterval.DAILY
+                        AutoUpdateCheckInterval = AutoUpdateCheckSettings.AutoUpdateCheckInterval.weekly
                     });
                 }
 
@@ -148,7 +151,7 @@ namespace DeskUpdate.UI.ViewModels
 
         public bool IsConfigButtonVisible
         {
-            get { return RunningModule == INOUT_Module.SA_CORE; }
+            get { return RunningModule == INOUT_Module.DuSetup; }
         }
 
         public StartupAction StartupAction { get; private set; }
@@ -331,12 +334,12 @@ namespace DeskUpdate.UI.ViewModels
 
         public bool CheckProposeInstalled()
         {
-            if (RepositorySource == RepositorySource.Web && RunningModule == INOUT_Module.DESKUPDATE && !ProposeInstalledDialogViewModel.IsDoNotAskAgainSet())
+            if (RepositorySource == RepositorySource.Internet && RunningModule == INOUT_Module.DuInstant && !ProposeInstalledDialogViewModel.IsDoNotAskAgainSet())
             {
                 bool? dialogResult = IoC.Get<IWindowManager>().ShowDialog(new ProposeInstalledDialogViewModel());
                 if (dialogResult == true)
                 {
-                    ModuleToUpdateOrInstall = INOUT_Module.SA_CORE;
+                    ModuleToUpdateOrInstall = INOUT_Module.DuSetup;
                     ActivatePanel<SelfUpdateProgressPanelViewModel>();
                     return true;
                 }

@@ -6,6 +6,8 @@ using Caliburn.Micro;
 using DeskUpdate.UI.Helper;
 using DeskUpdate.UI.Properties;
 using log4net;
+using ILog = log4net.ILog;
+using LogManager = log4net.LogManager;
 
 namespace DeskUpdate.UI.ViewModels.About
 {

@@ -7,6 +7,8 @@ using System.Windows.Threading;
 using Caliburn.Micro;
 
 using log4net;
+using ILog = log4net.ILog;
+using LogManager = log4net.LogManager;
 
 using DeskUpdate.DuCore;
 using DeskUpdate.DuCore.Exceptions;
@@ -33,7 +35,7 @@ namespace DeskUpdate.UI.ViewModels.Launcher
 
         try
         {
-          core.InitializeInstance(DuCore.Data.IntendedCoreUsage.Client);
+          core.InitializeInstance(DuCore.Data.IntendedCoreUsage.Full);
         }
         catch (InstanceAlreadyRunningException e)
         {

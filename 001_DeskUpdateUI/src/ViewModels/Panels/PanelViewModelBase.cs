@@ -3,6 +3,8 @@ using System.Reflection;
 using Caliburn.Micro;
 using DeskUpdate.DuCore;
 using log4net;
+using ILog = log4net.ILog;
+using LogManager = log4net.LogManager;
 
 namespace DeskUpdate.UI.ViewModels.Panels
 {

@@ -3,6 +3,8 @@ using System.Reflection;
 using Caliburn.Micro;
 using DeskUpdate.UI.Properties;
 using log4net;
+using ILog = log4net.ILog;
+using LogManager = log4net.LogManager;
 using Registry = Microsoft.Win32.Registry;
 
 namespace DeskUpdate.UI.ViewModels.TermsOfService

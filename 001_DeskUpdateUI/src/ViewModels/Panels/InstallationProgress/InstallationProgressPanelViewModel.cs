@@ -109,7 +109,7 @@ namespace DeskUpdate.UI.ViewModels.Panels.InstallationProgress
         while (true)
         {
           var information = this._duCore.GetProgressInformation();
-          if (information.Status == OUT_Status.Working)
+          if (information.Status == OUT_Status.Running)
           {
             if (!this._isCanceled && information.PackagesTotal > 0)
             {
@@ -124,14 +124,14 @@ namespace DeskUpdate.UI.ViewModels.Panels.InstallationProgress
                 this.InstallationProgressText = string.Format(Resources.InstallationProgressPanel_InstallingPackageXofY, information.PackagesInstalled + 1, information.PackagesTotal);
             }
           }
-          else if (information.Status == OUT_Status.Completed_No_PostActions_or_UpRequests_Pending ||
-              information.Status == OUT_Status.Completed_PostActions_Pending ||
-              information.Status == OUT_Status.Completed_PostActions_and_UpRequests_Pending ||
-              information.Status == OUT_Status.Completed_UpRequests_Pending)
+          else if (information.Status == OUT_Status.RebootRequired ||
+              information.Status == OUT_Status.RebootRequiredContinue ||
+              information.Status == OUT_Status.ShutdownRequired ||
+              information.Status == OUT_Status.ShutdownRequiredContinue)
           {
             if (_shutdownAfterInstallation || _isRebootAllowed)
             {
-              var performRestart = _shutdownAfterInstallation || information.Status == OUT_Status.Completed_PostActions_and_UpRequests_Pending || information.Status == OUT_Status.Completed_UpRequests_Pending;
+              var performRestart = _shutdownAfterInstallation || information.Status == OUT_Status.ShutdownRequired || information.Status == OUT_Status.ShutdownRequiredContinue;
               _duCore.InitiateSystemShutdown(!performRestart, string.Empty, 0);
               this._mainWindow.TryClose();
             }
@@ -142,7 +142,7 @@ namespace DeskUpdate.UI.ViewModels.Panels.InstallationProgress
             }
             return;
           }
-          else if (information.Status == OUT_Status.Ended_SuccessfullyUserInterrupted)
+          else if (information.Status == OUT_Status.Canceled)
           {
             this.OnFinished(PanelCommand.Cancel);
             return;

@@ -28,13 +28,13 @@ namespace DeskUpdate.UI.ViewModels.Panels.InstallationResult
     protected override void OnInitialize()
     {
       base.OnInitialize();
-      if (MainWindow.RebootShutdownStatus == OUT_Status.Completed_PostActions_Pending || MainWindow.RebootShutdownStatus == OUT_Status.Completed_UpRequests_Pending)
+      if (MainWindow.RebootShutdownStatus == OUT_Status.RebootRequiredContinue || MainWindow.RebootShutdownStatus == OUT_Status.ShutdownRequiredContinue)
         RebootText = Resources.RebootPanel_Text_Continue;
     }
 
     public void Reboot()
     {
-      bool performRestart = MainWindow.RebootShutdownStatus == OUT_Status.Completed_PostActions_and_UpRequests_Pending || MainWindow.RebootShutdownStatus == OUT_Status.Completed_UpRequests_Pending;
+      bool performRestart = MainWindow.RebootShutdownStatus == OUT_Status.ShutdownRequired || MainWindow.RebootShutdownStatus == OUT_Status.ShutdownRequiredContinue;
       _duCore.InitiateSystemShutdown(!performRestart, string.Empty, 0);
       _mainWindow.TryClose();
     }

@@ -16,7 +16,8 @@ namespace DeskUpdate.UI.ViewModels.Panels.PendingOperation
 
     public void ResumeInstallation()
     {
-      _duCore.ControlPendingOperation(IN_ControlCommand.Resume);
+      _duCore.ControlPendingOperation(IN_ControlCommand.Continue);
+      OnFinished(PanelCommand.StartScan);
     }
 
     public void CancelInstallation()
@@ -25,7 +26,7 @@ namespace DeskUpdate.UI.ViewModels.Panels.PendingOperation
       {
         if (MessageBox.Show(Resources.PendingOperationPanel_CancelConfirmation, Resources.ApplicationTitle, MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
         {
-          _duCore.ControlPendingOperation(IN_ControlCommand.Cancel);
+          _duCore.ControlPendingOperation(IN_ControlCommand.Break);
           OnFinished(PanelCommand.Cancel);
         }
       }

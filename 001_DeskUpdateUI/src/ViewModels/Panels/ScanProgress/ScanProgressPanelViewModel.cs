@@ -72,18 +72,18 @@ namespace DeskUpdate.UI.ViewModels.Panels.ScanProgress
             {
                 // Check environment: Web access?
                 IN_CommunicationMode communicationMode = _mainWindow.RepositorySource == RepositorySource.Local
-                    ? IN_CommunicationMode.LOCAL : IN_CommunicationMode.WEB;
+                    ? IN_CommunicationMode.local : IN_CommunicationMode.web;
                 _duCore.SetCommunicationMode(communicationMode);
 
-                if (_mainWindow.RepositorySource == RepositorySource.Web)
+                if (_mainWindow.RepositorySource == RepositorySource.Internet)
                 {
                     _mainWindow.IsHighEncryptionLogEnabled = _duCore.EnvironmentCheck(new List<IN_EnvironmentItem>
                         {
-                            IN_EnvironmentItem.WEBACCESS
-                        }).CheckResult.WebAccess == OUT_Environment_WebAccess.HIGHENCRYPTIONLOG;
+                            IN_EnvironmentItem.WebAccess
+                        }).CheckResult.WebAccess == OUT_Environment_WebAccess.HIGH_ENCRYPTION_LOG_ENABLED;
 
                     // Check DeskUpdate
-                    OUT_CheckForUpdate checkForUpdateDeskUpdate = _duCore.CheckForUpdate(INOUT_Module.DESKUPDATE, null);
+                    OUT_CheckForUpdate checkForUpdateDeskUpdate = _duCore.CheckForUpdate(INOUT_Module.DuInstant, null);
 
                     if (checkForUpdateDeskUpdate.Module.UpdateRequired)
                     {
@@ -95,11 +95,11 @@ namespace DeskUpdate.UI.ViewModels.Panels.ScanProgress
                 }
 
                 OUT_Product product = _mainWindow.Product;
-                OUT_ListOfEvaluatedPackages packageList = _duCore.GetListOfEvaluatedPackages(product.Board,
+                OUT_GetListOfEvaluatedPackages packageList = _duCore.GetListOfEvaluatedPackages(product.Board,
                     product.OS, product.Architecture, product.MarketingName);
 
                 List<OUT_Package> evalPackages = packageList.Packages ?? new List<OUT_Package>();
-                Packages = evalPackages.Where(x => x.Status == OUT_Package_Status.OLDER_INSTALLED).ToList();
+                Packages = evalPackages.Where(x => x.Status == OUT_Package_Status.UPDATE_AVAILABLE).ToList();
 
                 // Cancelled?
                 if (_isCanceled)

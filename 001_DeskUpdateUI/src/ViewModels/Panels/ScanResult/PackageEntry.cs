@@ -1,6 +1,7 @@
 using System;
 
 using Caliburn.Micro;
+using Action = System.Action;
 
 using DeskUpdate.DuCore.Data;
 

@@ -1,0 +1,8 @@
+namespace DeskUpdate.UI.ViewModels.TermsOfService
+{
+    public enum TermsOfServiceType
+    {
+        License,
+        Logging
+    }
+}
