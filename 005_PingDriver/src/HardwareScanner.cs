@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using DuProcess;
+using Serilog;
 
 namespace PingDriver
 {
@@ -32,14 +33,13 @@ namespace PingDriver
 
             foreach (var kv in lines.Select(it => it.Split(new[] { '=' }, 2)).Where(it => it.Length == 2))
             {
-                var target = kv[0].Trim().Equals("HardwareID", StringComparison.OrdinalIgnoreCase) ? hardwareIds
-                    : kv[0].Trim().Equals("CompatibleID", StringComparison.OrdinalIgnoreCase) ? compatibleIds
-                    : null;
+                var key = kv[0].Trim().ToUpperInvariant();
+                var target = key == "HARDWAREID" ? hardwareIds : key == "COMPATIBLEID" ? compatibleIds : null;
                 // Each value is a list such as {"PCI\VEN_8086&DEV_1237","PCI\VEN_8086"}
                 target?.UnionWith(Regex.Matches(kv[1], "\"([^\"]*)\"").Select(m => m.Groups[1].Value));
             }
 
-            Globals.Logger?.Information("Hardware scan found {count} hardware IDs", hardwareIds.Count);
+            Log.Information("Hardware scan found {count} hardware IDs", hardwareIds.Count);
             return (hardwareIds, compatibleIds);
         }
     }
