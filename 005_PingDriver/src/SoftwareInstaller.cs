@@ -85,6 +85,8 @@ namespace PingDriver
 				}
 
 				GetProgressInformationResponse.DefaultResponse.PackagesTotal = completed.Count + remaining.Count;
+				GetProgressInformationResponse.DefaultResponse.PackagesDone = completed.Count;
+				GetProgressInformationResponse.DefaultResponse.InstalledPackageFiles = completed.ToArray();
 				GetProgressInformationResponse.DefaultResponse.Status = "Running";
 				GetProgressInformationResponse.DefaultResponse.ErrorReason = "";
 

@@ -130,6 +130,20 @@ namespace DeskUpdate.Tests
         }
 
         [Fact]
+        public void InstallSoftware_CountsPackagesWithoutSubpackagesAsDone()
+        {
+            var first = Package("first.json", new object[0]);
+            var second = Package("second.json", new object[0]);
+
+            using var core = Start();
+            core.Send(Install(false, first, second));
+            var progress = core.WaitForInstall();
+
+            Assert.Equal(("Done", 2, 2), ((string)progress["Status"], (int)progress["PackagesDone"], (int)progress["PackagesTotal"]));
+            Assert.Equal(new[] { first, second }, progress["InstalledPackageFiles"].Select(it => (string)it["File"]));
+        }
+
+        [Fact]
         public void CancelInstallSoftware_StopsALongInstallBetweenSubpackages()
         {
             var slow = Package("slow.json", new[] { Sub(1, Step("1", program: "slow.exe")), Sub(2, Step("2", program: "slow.exe")), Sub(3, Step("3", program: "slow.exe")) });
@@ -195,6 +209,24 @@ namespace DeskUpdate.Tests
             Assert.Equal("", errors["driver.json"]);
             Assert.Equal($"Installation of {PathOf("gone.inf")} returned an error", errors["driver-gone.json"]);
             Assert.Equal($"Failed to find a file for pattern *.sys in {_folder}", errors["driver-none.json"]);
+        }
+
+        [Fact]
+        public void InstallSoftware_RunsBatchFilesThroughCmd()
+        {
+            Directory.CreateDirectory(PathOf("files"));
+            File.WriteAllText(PathOf("files/environment.cmd"), "set TOOL=1");
+            File.WriteAllText(PathOf("files/tool.txt"), "tool");
+            File.WriteAllText(PathOf("setup.cmd"), "echo setup");
+            var copy = Package("copy.json", new[] { Sub(1, Method("CopyData", ("From", "files"), ("To", "%TEMP%/copied"), ("Update", "false"))) });
+            var setup = Package("setup.json", new[] { Sub(1, Step("/quiet", program: "setup.cmd")) });
+
+            using var core = Start();
+            core.Send(Install(false, copy, setup));
+            var progress = core.WaitForInstall();
+
+            Assert.Equal(new[] { 0, 0 }, progress["InstalledPackageFiles"].Select(it => (int)it["ErrorCode"]));
+            Assert.Equal("tool", File.ReadAllText(PathOf("copied/tool.txt")));
         }
 
         [Fact]
