@@ -19,7 +19,7 @@ namespace DeskUpdate.UI.ViewModels.Exceptions
     {
       _headText = head;
       _exceptionMessage = exception.Message;
-      _description = Resources.Exception_Description_GeneralException;
+      _description = string.Format(Resources.Exception_Description_GeneralException, Environment.NewLine, exception.Message);
       _showPelvitiaSupportLink = true;
 
       if (!string.IsNullOrWhiteSpace(additionalDescription))

@@ -40,7 +40,7 @@ namespace DeskUpdate.UI.ViewModels.Launcher
         catch (InstanceAlreadyRunningException e)
         {
           _log.Error("Instance is already running", e);
-          MessageBox.Show(Resources.Application_InstanceAlreadyRunning, Resources.ApplicationTitle, MessageBoxButton.OK, MessageBoxImage.Hand);
+          MessageBox.Show(string.Format(Resources.Application_InstanceAlreadyRunning, Resources.ApplicationTitle), Resources.ApplicationTitle, MessageBoxButton.OK, MessageBoxImage.Hand);
           TryClose();
           return;
         }

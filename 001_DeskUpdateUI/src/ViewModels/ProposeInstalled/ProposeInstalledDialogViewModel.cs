@@ -23,7 +23,7 @@ namespace DeskUpdate.UI.ViewModels.ProposeInstalled
 
         public ProposeInstalledDialogViewModel()
         {
-            DisplayName = Resources.ProposeInstalledDialog_Title;
+            DisplayName = string.Format(Resources.ProposeInstalledDialog_Title, Resources.ApplicationTitle);
         }
 
         public bool DoNotAskAgain

@@ -133,6 +133,7 @@ namespace DeskUpdate.UI.ViewModels.Panels.InstallationProgress
             {
               var performRestart = _shutdownAfterInstallation || information.Status == OUT_Status.ShutdownRequired || information.Status == OUT_Status.ShutdownRequiredContinue;
               _duCore.InitiateSystemShutdown(!performRestart, string.Empty, 0);
+              this._mainWindow.ForceClose = true;
               this._mainWindow.TryClose();
             }
             else
@@ -152,6 +153,7 @@ namespace DeskUpdate.UI.ViewModels.Panels.InstallationProgress
             if (_shutdownAfterInstallation)
             {
               _duCore.InitiateSystemShutdown(false, string.Empty, 0);
+              this._mainWindow.ForceClose = true;
               this._mainWindow.TryClose();
               return;
             }
@@ -168,7 +170,7 @@ namespace DeskUpdate.UI.ViewModels.Panels.InstallationProgress
       if (_isRunning)
       {
         callback.Invoke(false);
-        MessageBox.Show(Resources.Application_StillActive, Resources.ApplicationTitle, MessageBoxButton.OK, MessageBoxImage.Asterisk);
+        MessageBox.Show(string.Format(Resources.Application_StillActive, Resources.ApplicationTitle), Resources.ApplicationTitle, MessageBoxButton.OK, MessageBoxImage.Asterisk);
       }
       else
         callback.Invoke(true);

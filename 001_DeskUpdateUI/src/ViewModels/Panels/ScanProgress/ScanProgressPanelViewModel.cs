@@ -126,7 +126,7 @@ namespace DeskUpdate.UI.ViewModels.Panels.ScanProgress
             if (_isRunning)
             {
                 callback.Invoke(false);
-                MessageBox.Show(Resources.Application_StillActive, Resources.ApplicationTitle, MessageBoxButton.OK,
+                MessageBox.Show(string.Format(Resources.Application_StillActive, Resources.ApplicationTitle), Resources.ApplicationTitle, MessageBoxButton.OK,
                     MessageBoxImage.Asterisk);
             }
             else

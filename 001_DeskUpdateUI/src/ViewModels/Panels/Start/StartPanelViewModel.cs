@@ -71,6 +71,8 @@ namespace DeskUpdate.UI.ViewModels.Panels.Start
       {
         DUAction.ShowException(ex, false);
       }
+      this.NotifyOfPropertyChange("Text");
+      this.NotifyOfPropertyChange("RepositorySources");
     }
   }
 }
