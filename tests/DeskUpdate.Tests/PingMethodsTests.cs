@@ -73,7 +73,7 @@ namespace DeskUpdate.Tests
         {
             Write("main.xml", "<config><name>old</name><item id=\"1\">one</item><item id=\"2\">two</item><obsolete/><box><v>1</v></box></config>");
             Write("add.xml", "<config xmlns:fts=\"http://ts.pelvitia.com/abg/rud/pi/xmlmerge\">"
-                + "<name>new</name><new>added</new>"
+                + "<name>new</name><gone fts:op=\"delete\"/><new>added</new>"
                 + "<item fts:match=\"@id='2'\">two!</item>"
                 + "<item id=\"1\" fts:op=\"add\">extra</item>"
                 + "<obsolete fts:op=\"delete\"/>"
@@ -87,6 +87,7 @@ namespace DeskUpdate.Tests
             Assert.Equal("added", root.Element("new").Value);
             Assert.Equal(new[] { "one", "two!", "extra" }, root.Elements("item").Select(it => it.Value));
             Assert.Null(root.Element("obsolete"));
+            Assert.Null(root.Element("gone"));
             Assert.Equal("<box><w>2</w></box>", root.Element("box").ToString(SaveOptions.DisableFormatting));
 
             Write("bad.xml", "<config xmlns:fts=\"http://ts.pelvitia.com/abg/rud/pi/xmlmerge\"><missing fts:op=\"replace\"/></config>");
@@ -97,11 +98,11 @@ namespace DeskUpdate.Tests
         [Fact]
         public void XmlWrite_ReplacesTheTextOfTheSelectedNodes()
         {
-            Write("doc.xml", "<a><b>1</b><b>2</b><c>3</c></a>");
+            Write("doc.xml", "<a><b>1</b><b>2</b><b/><c>3</c></a>");
 
             Run("XmlWrite", ("File", "doc.xml"), ("XPath", "/a/b"), ("Value", "x"));
 
-            Assert.Equal("<a><b>x</b><b>x</b><c>3</c></a>", XDocument.Load(PathOf("doc.xml")).ToString(SaveOptions.DisableFormatting));
+            Assert.Equal("<a><b>x</b><b>x</b><b>x</b><c>3</c></a>", XDocument.Load(PathOf("doc.xml")).ToString(SaveOptions.DisableFormatting));
         }
 
         [Fact]

@@ -36,7 +36,7 @@ namespace DuMethods.Methods
             try
             {
                 Globals.Logger?.Information("Running msiexec {parameter}", parameter);
-                DuProcess.ProcessHelper.RunAndThrowOnError("msiexec.exe", parameter, folder, ec => ec != 0 && !ignoreReturnCode);
+                DuProcess.ProcessHelper.RunAndThrowOnError("msiexec.exe", parameter, folder, ec => ec != 0 && !_ignoreReturnCode);
                 return RebootFlags.NoReboot;
             }
             catch (Exception e)

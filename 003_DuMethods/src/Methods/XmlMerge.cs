@@ -34,7 +34,7 @@ namespace DuMethods.Methods
 				XDocument mainDocument = XDocument.Parse(File.ReadAllText(main_xml));
 				XDocument addDocument = XDocument.Parse(File.ReadAllText(add_xml));
 				XmlMerge.Merge(mainDocument, addDocument);
-				File.WriteAllText(this.main_xml, mainDocument.ToString());
+				if (mainDocument.Declaration != null) mainDocument.Save(this.main_xml); else File.WriteAllText(this.main_xml, mainDocument.ToString());
 				return RebootFlags.NoReboot;
 			}
 			catch (Exception exception)
@@ -92,7 +92,7 @@ namespace DuMethods.Methods
 				{
 					if (opStr == "replace")
 						throw new Exception("XMLMerge: replace - no such child");
-					if (diffElement.Attribute(XName.Get("ignore", "http://ts.pelvitia.com/abg/rud/pi/xmlmerge")) == null)
+					if (diffElement.Attribute(XName.Get("ignore", "http://ts.pelvitia.com/abg/rud/pi/xmlmerge")) == null && opStr != "delete")
 					{
 						XmlMerge.InsertTree(targetRoot, diffElement);
 					}

@@ -25,12 +25,12 @@ namespace DuMethods.Methods
 		{
 			try
 			{
-				string xmlString;
+				XDocument xDocument;
 				using (var reader = new StreamReader(new FileStream(File, FileMode.Open, FileAccess.Read)))
 				{
-					xmlString = Write(reader, XPath, Value);
+					xDocument = Write(reader, XPath, Value);
 				}
-				System.IO.File.WriteAllText(File, xmlString);
+				if (xDocument.Declaration != null) xDocument.Save(File); else System.IO.File.WriteAllText(File, xDocument.ToString());
 				return RebootFlags.NoReboot;
 			}
 			catch (Exception exception)
@@ -39,7 +39,7 @@ namespace DuMethods.Methods
 			}
 		}
 		
-		private string Write(TextReader inputStream, string xpath, string replacement)
+		private XDocument Write(TextReader inputStream, string xpath, string replacement)
 		{
 			XDocument xDocument = XDocument.Load(inputStream);
 			if (xDocument.Root == null)
@@ -56,9 +56,10 @@ namespace DuMethods.Methods
 						? childNode
 						: new XText(replacement))
 					.ToList();
+				if (newNodes.All(childNode => childNode.NodeType != XmlNodeType.Text)) newNodes.Add(new XText(replacement));
 				item.ReplaceNodes(newNodes);
 			}
-			return xDocument.ToString();
+			return xDocument;
 		}
 	}
 }
