@@ -320,6 +320,10 @@ namespace PingDriver
                 }
                 else
                 {
+                    if (sb.Length == 0)
+                    {
+                        throw new Exception("PARSER: Empty identifier");
+                    }
                     return (s, BuildToken(sb.ToString()));
                 }
             }
