@@ -23,10 +23,13 @@ namespace DeskUpdate.UI.Views
 		{
 			InitializeComponent();
 
-			var hdc = System.Drawing.Graphics.FromHwnd(IntPtr.Zero).GetHdc();
+			var graphics = System.Drawing.Graphics.FromHwnd(IntPtr.Zero);
+			var hdc = graphics.GetHdc();
 
 			int x = GetDeviceCaps(hdc, (int)DeviceCap.LOGPIXELSX);
 			int y = GetDeviceCaps(hdc, (int)DeviceCap.LOGPIXELSY);
+			graphics.ReleaseHdc(hdc);
+			graphics.Dispose();
 
 			// WPF units are 1/96 inch, so at 144 DPI a MinWidth of 800 becomes 800 * 144 / 96 =
 			// 1200 pixels; the cast drops any fraction.
