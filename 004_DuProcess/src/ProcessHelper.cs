@@ -21,8 +21,8 @@ namespace DuProcess {
 			}
 			
 			string batchFile = null;
+			Process process = null;
 			try {
-				Process process;
 				if (foundPath.ToUpperInvariant().EndsWith(".EXE") || foundPath.ToUpperInvariant().EndsWith(".COM")) {
 					process = new Process {
 						EnableRaisingEvents = true,
@@ -63,6 +63,7 @@ namespace DuProcess {
 				return process.ExitCode;
 			}
 			finally {
+				process?.Dispose();
 				if (batchFile != null) {
 					File.Delete(batchFile);
 				}
@@ -75,11 +76,11 @@ namespace DuProcess {
 
 			var code = RunAndLog(prog, args, workingFolder, s => {
 				if (!ignoreStdout) {
-					sbStdout.Append(s);
+					sbStdout.AppendLine(s);
 				}
 			}, s => {
 				if (!ignoreStderr) {
-					sbStderr.Append(s);
+					sbStderr.AppendLine(s);
 				}
 			});
 
