@@ -34,7 +34,14 @@ namespace DuMethods.Methods
 				XDocument mainDocument = XDocument.Parse(File.ReadAllText(main_xml));
 				XDocument addDocument = XDocument.Parse(File.ReadAllText(add_xml));
 				XmlMerge.Merge(mainDocument, addDocument);
-				if (mainDocument.Declaration != null) mainDocument.Save(this.main_xml); else File.WriteAllText(this.main_xml, mainDocument.ToString());
+				if (mainDocument.Declaration != null)
+				{
+					mainDocument.Save(this.main_xml);
+				}
+				else
+				{
+					File.WriteAllText(this.main_xml, mainDocument.ToString());
+				}
 				return RebootFlags.NoReboot;
 			}
 			catch (Exception exception)

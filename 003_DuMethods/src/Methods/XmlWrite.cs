@@ -30,7 +30,14 @@ namespace DuMethods.Methods
 				{
 					xDocument = Write(reader, XPath, Value);
 				}
-				if (xDocument.Declaration != null) xDocument.Save(File); else System.IO.File.WriteAllText(File, xDocument.ToString());
+				if (xDocument.Declaration != null)
+				{
+					xDocument.Save(File);
+				}
+				else
+				{
+					System.IO.File.WriteAllText(File, xDocument.ToString());
+				}
 				return RebootFlags.NoReboot;
 			}
 			catch (Exception exception)
@@ -56,7 +63,10 @@ namespace DuMethods.Methods
 						? childNode
 						: new XText(replacement))
 					.ToList();
-				if (newNodes.All(childNode => childNode.NodeType != XmlNodeType.Text)) newNodes.Add(new XText(replacement));
+				if (newNodes.All(childNode => childNode.NodeType != XmlNodeType.Text))
+				{
+					newNodes.Add(new XText(replacement));
+				}
 				item.ReplaceNodes(newNodes);
 			}
 			return xDocument;
