@@ -132,7 +132,7 @@ namespace PingDriver
     {
         public Subpackage(SubpackageData data)
         {
-            Condition = ConditionParser2.Parse(data.Condition);
+            Condition = ConditionParser.Parse(data.Condition);
             Method = new Method(data.Methods);
             Order = data.Order;
         }

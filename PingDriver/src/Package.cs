@@ -13,8 +13,8 @@ namespace PingDriver
         {
             Major = data.Major;
             Minor = data.Minor;
-            InstallCheck = ConditionParser2.Parse(data.InstallCheck);
-            Condition = ConditionParser2.Parse(data.Condition);
+            InstallCheck = ConditionParser.Parse(data.InstallCheck);
+            Condition = ConditionParser.Parse(data.Condition);
             Subpackages = (from it in data.SubPackages select new Subpackage(it)).OrderBy(it => it.Order).ToArray();
             FileName = fileName;
             PciIdLists = data.PciIdLists;

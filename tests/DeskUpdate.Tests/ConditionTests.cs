@@ -6,7 +6,7 @@ namespace DeskUpdate.Tests
 {
     public class ConditionTests
     {
-        private static Condition Parse(string text) => ConditionParser2.Parse(text).GetAwaiter().GetResult();
+        private static Condition Parse(string text) => ConditionParser.Parse(text).GetAwaiter().GetResult();
 
         [Theory]
         [InlineData("fileexists()", "PARSER: Illegal character f")]

@@ -40,7 +40,7 @@ namespace PingDriver
 
     class CommaToken : Token { }
 
-    class ConditionParser2
+    class ConditionParser
     {
         public static Task<Condition> Parse(string str)
         {
