@@ -25,7 +25,7 @@ namespace PingDriver
                     var package = pr.package.Result;
                     var subConditions = package.Subpackages.Select(it => it.Condition.Result).ToList();
                     var condition = package.Condition.Result;
-                    var condition2 = new AndCondition(new List<Condition>()
+                    var totalCondition = new AndCondition(new List<Condition>()
                     {
                         condition,
                         new OrCondition(subConditions)
@@ -36,7 +36,7 @@ namespace PingDriver
                         Log.Information($"Package {package.FileName} is already_installed");
                         result.Add(new PackageInstallInfo(pr.file, "already_installed"));
                     }
-                    else if (EvaluateCondition("TotalCondition", condition2, pr.package.Result))
+                    else if (EvaluateCondition("TotalCondition", totalCondition, pr.package.Result))
                     {
                         Log.Information($"Package {package.FileName} is installable");
                         result.Add(new PackageInstallInfo(pr.file, "installable"));
@@ -57,14 +57,14 @@ namespace PingDriver
             return response;
         }
 
-        private bool EvaluateCondition(string v, Condition result1, Package result2)
+        private bool EvaluateCondition(string name, Condition condition, Package package)
         {
-            Log.Information($"Evaluating {v} for package {result2.FileName}");
+            Log.Information($"Evaluating {name} for package {package.FileName}");
 
-            var b = result1.Evaluate(result2);
-            Log.Information($"Evaluating {v} for package {result2.FileName} returned {b}");
+            var result = condition.Evaluate(package);
+            Log.Information($"Evaluating {name} for package {package.FileName} returned {result}");
 
-            return b;
+            return result;
         }
     }
 
