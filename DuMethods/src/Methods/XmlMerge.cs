@@ -33,20 +33,20 @@ namespace DuMethods.Methods
 			{
 				XDocument mainDocument = XDocument.Parse(File.ReadAllText(main_xml));
 				XDocument addDocument = XDocument.Parse(File.ReadAllText(add_xml));
-				XmlMerge.Merge(mainDocument, addDocument);
+				Merge(mainDocument, addDocument);
 				if (mainDocument.Declaration != null)
 				{
-					mainDocument.Save(this.main_xml);
+					mainDocument.Save(main_xml);
 				}
 				else
 				{
-					File.WriteAllText(this.main_xml, mainDocument.ToString());
+					File.WriteAllText(main_xml, mainDocument.ToString());
 				}
 				return RebootFlags.NoReboot;
 			}
 			catch (Exception exception)
 			{
-				throw new Exception(string.Format("Failed to merge {0} into {1}: {2}", this.add_xml, this.main_xml, exception.Message));
+				throw new Exception(string.Format("Failed to merge {0} into {1}: {2}", add_xml, main_xml, exception.Message));
 			}
 		}
 		
@@ -58,24 +58,24 @@ namespace DuMethods.Methods
 			var namespaceManager = new XmlNamespaceManager(new NameTable());
 			foreach (var tpl in namespaces)
 			{
-				namespaceManager.AddNamespace(tpl.Item1 ?? "default", tpl.Item2);
+				namespaceManager.AddNamespace(tpl.Item1 ?? DefaultNamespace, tpl.Item2);
 			}
-			XmlMerge.RecMerge(targetRoot, diffRoot, namespaceManager);
-			XmlMerge.RemoveFtsAttributes(targetRoot);
+			RecMerge(targetRoot, diffRoot, namespaceManager);
+			RemoveFtsAttributes(targetRoot);
 		}
 
 		private static void RemoveFtsAttributes(XElement xElement)
 		{
 			foreach (XAttribute attribute in xElement.Attributes().ToList())
 			{
-				if (attribute.Name.Namespace == XNamespace.Get("http://ts.pelvitia.com/abg/rud/pi/xmlmerge"))
+				if (attribute.Name.Namespace == XNamespace.Get(FtsUri))
 				{
 					attribute.Remove();
 				}
 			}
 			foreach (var element in xElement.Elements())
 			{
-				XmlMerge.RemoveFtsAttributes(element);
+				RemoveFtsAttributes(element);
 			}
 		}
 		
@@ -86,22 +86,22 @@ namespace DuMethods.Methods
 				targetRoot.Value = diffRoot.Value;
 				return;
 			}
-			XName matchName = XName.Get("match", "http://ts.pelvitia.com/abg/rud/pi/xmlmerge");
-			XName opName = XName.Get("op", "http://ts.pelvitia.com/abg/rud/pi/xmlmerge");
+			XName matchName = XName.Get("match", FtsUri);
+			XName opName = XName.Get("op", FtsUri);
 			foreach (var diffElement in diffRoot.Elements())
 			{
 				var matchAttr = diffElement.Attribute(matchName);
 				var opAttr = diffElement.Attribute(opName);
 				string opStr = opAttr?.Value ?? "";
 
-				var selection = XmlMerge.SelectChildren(namespaces, diffElement, targetRoot, matchAttr?.Value).ToArray();
+				var selection = SelectChildren(namespaces, diffElement, targetRoot, matchAttr?.Value).ToArray();
 				if (selection.Length == 0)
 				{
 					if (opStr == "replace")
 						throw new Exception("XMLMerge: replace - no such child");
-					if (diffElement.Attribute(XName.Get("ignore", "http://ts.pelvitia.com/abg/rud/pi/xmlmerge")) == null && opStr != "delete")
+					if (diffElement.Attribute(XName.Get("ignore", FtsUri)) == null && opStr != "delete")
 					{
-						XmlMerge.InsertTree(targetRoot, diffElement);
+						InsertTree(targetRoot, diffElement);
 					}
 				}
 				else
@@ -115,13 +115,9 @@ namespace DuMethods.Methods
 							}
 						case "delete":
 							{
-								XElement[] items = selection;
-								int index = 0;
-								while (index < items.Length)
+								foreach (var element in selection)
 								{
-									var element = items[index];
 									element.Remove();
-									index++;
 								}
 								continue;
 							}
@@ -136,13 +132,9 @@ namespace DuMethods.Methods
 							}
 						case "":
 							{
-								XElement[] xElements = selection;
-								int num = 0;
-								while (num < xElements.Length)
+								foreach (var targetElement in selection)
 								{
-									var targetElement = xElements[num];
-									XmlMerge.RecMerge(targetElement, diffElement, namespaces);
-									num++;
+									RecMerge(targetElement, diffElement, namespaces);
 								}
 								continue;
 							}
@@ -155,7 +147,7 @@ namespace DuMethods.Methods
 		
 		private static void ProcessChilds(XElement it)
 		{
-			XName opName = XName.Get("op", "http://ts.pelvitia.com/abg/rud/pi/xmlmerge");
+			XName opName = XName.Get("op", FtsUri);
 			var opAttr = it.Attribute(opName);
 			string opStr = opAttr?.Value ?? "";
 			if (opStr == "replace")
@@ -169,13 +161,13 @@ namespace DuMethods.Methods
 			}
 			foreach (var element in it.Elements().ToList())
 			{
-				XmlMerge.ProcessChilds(element);
+				ProcessChilds(element);
 			}
 		}
 		
 		private static void InsertTree(XElement targetRoot, XElement it)
 		{
-			XmlMerge.ProcessChilds(it);
+			ProcessChilds(it);
 			targetRoot.Add(it);
 		}
 		
@@ -183,26 +175,26 @@ namespace DuMethods.Methods
 		{
 			string xPath = $"{namespaces.LookupPrefix(it.Name.NamespaceName)}:{it.Name.LocalName}{((matchAttr != null) ? $"[{matchAttr}]" : string.Empty)}";
 			var xElements = targetRoot.XPathSelectElements(xPath, namespaces);
-			XName matchName = XName.Get("match", "http://ts.pelvitia.com/abg/rud/pi/xmlmerge");
+			XName matchName = XName.Get("match", FtsUri);
 			var attribute = it.Attribute(matchName);
 			if (attribute != null)
 			{
 				return xElements;
 			}
-			return xElements.Where((XElement elem) => AttributesMatch(it, elem));
+			return xElements.Where(elem => AttributesMatch(it, elem));
 		}
 		
 		private static bool AttributesMatch(XElement src, XElement target)
 		{
-			return XmlMerge._AttributesMatch(src, target) && XmlMerge._AttributesMatch(target, src);
+			return _AttributesMatch(src, target) && _AttributesMatch(target, src);
 		}
 		
 		private static bool _AttributesMatch(XElement src, XElement target)
 		{
 			return !(from it in src.Attributes()
-				where it.Name.Namespace != XNamespace.Get("http://ts.pelvitia.com/abg/rud/pi/xmlmerge")
+				where it.Name.Namespace != XNamespace.Get(FtsUri)
 				select new { attr = it, otherValue = target.Attribute(it.Name) } into it
-				where (it.otherValue == null ? true : it.attr.Value != it.otherValue.Value)
+				where it.otherValue == null || it.attr.Value != it.otherValue.Value
 				select it).Any();
 		}
 
