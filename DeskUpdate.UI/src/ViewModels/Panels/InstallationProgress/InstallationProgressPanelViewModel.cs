@@ -131,8 +131,8 @@ namespace DeskUpdate.UI.ViewModels.Panels.InstallationProgress
           {
             if (_shutdownAfterInstallation || _isRebootAllowed)
             {
-              var performRestart = _shutdownAfterInstallation || information.Status == OUT_Status.ShutdownRequired || information.Status == OUT_Status.ShutdownRequiredContinue;
-              _duCore.InitiateSystemShutdown(!performRestart, string.Empty, 0);
+              var performShutdown = _shutdownAfterInstallation || information.Status == OUT_Status.ShutdownRequired || information.Status == OUT_Status.ShutdownRequiredContinue;
+              _duCore.InitiateSystemShutdown(!performShutdown, string.Empty, 0);
               this._mainWindow.ForceClose = true;
               this._mainWindow.TryClose();
             }

@@ -34,8 +34,8 @@ namespace DeskUpdate.UI.ViewModels.Panels.InstallationResult
 
     public void Reboot()
     {
-      bool performRestart = MainWindow.RebootShutdownStatus == OUT_Status.ShutdownRequired || MainWindow.RebootShutdownStatus == OUT_Status.ShutdownRequiredContinue;
-      _duCore.InitiateSystemShutdown(!performRestart, string.Empty, 0);
+      bool performShutdown = MainWindow.RebootShutdownStatus == OUT_Status.ShutdownRequired || MainWindow.RebootShutdownStatus == OUT_Status.ShutdownRequiredContinue;
+      _duCore.InitiateSystemShutdown(!performShutdown, string.Empty, 0);
       _mainWindow.TryClose();
     }
   }
