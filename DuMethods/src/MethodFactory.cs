@@ -22,10 +22,10 @@ namespace DuMethods
 
             var pinfos = typeof(T).GetProperties();
 
-            var folderAttribute = MethodFactory<T>.GetFolderAttribute(pinfos);
-            var methodAttributes = MethodFactory<T>.GetMethodParameters(pinfos).ToList();
+            var folderAttribute = GetFolderAttribute(pinfos);
+            var methodAttributes = GetMethodParameters(pinfos).ToList();
 
-            T result = this.CreateNewObject();
+            T result = CreateNewObject();
             Globals.Logger?.Information("Setting the folder attribute to {folder}", folder);
             folderAttribute.SetValue(result, folder);
 
@@ -87,7 +87,7 @@ namespace DuMethods
             var filledIn = new HashSet<string>(attrs.Keys);
             if (methodArguments.Count != filledIn.Count)
             {
-                throw new Exception("No all parameters are used for {0}".FormatWith(this.Name));
+                throw new Exception("No all parameters are used for {0}".FormatWith(Name));
             }
 
             return result;

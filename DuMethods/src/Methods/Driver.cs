@@ -53,7 +53,7 @@ namespace DuMethods.Methods
             {
                 Globals.Logger?.Debug("Trying to install {file}", file);
 
-                bool retValue = DiInstallDriver(IntPtr.Zero, file, 2, out var _needReboot);
+                bool retValue = DiInstallDriver(IntPtr.Zero, file, 2, out var fileNeedsReboot);
                 if (retValue == false)
                 {
                     Globals.Logger?.Error("Failed to install {file}", file);
@@ -61,7 +61,7 @@ namespace DuMethods.Methods
                 }
 
                 Globals.Logger?.Debug("Successfully installed {file}", file);
-                needReboot |= _needReboot;
+                needReboot |= fileNeedsReboot;
             }
 
             Globals.Logger?.Debug("Driver method completed successfully. needsReboot={needsReboot}", needReboot);
