@@ -34,14 +34,7 @@ namespace DuMethods.Methods
 				XDocument mainDocument = XDocument.Parse(File.ReadAllText(main_xml));
 				XDocument addDocument = XDocument.Parse(File.ReadAllText(add_xml));
 				Merge(mainDocument, addDocument);
-				if (mainDocument.Declaration != null)
-				{
-					mainDocument.Save(main_xml);
-				}
-				else
-				{
-					File.WriteAllText(main_xml, mainDocument.ToString());
-				}
+				XmlFile.Write(mainDocument, main_xml);
 				return RebootFlags.NoReboot;
 			}
 			catch (Exception exception)

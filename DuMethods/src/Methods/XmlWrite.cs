@@ -30,14 +30,7 @@ namespace DuMethods.Methods
 				{
 					xDocument = Write(reader, XPath, Value);
 				}
-				if (xDocument.Declaration != null)
-				{
-					xDocument.Save(File);
-				}
-				else
-				{
-					System.IO.File.WriteAllText(File, xDocument.ToString());
-				}
+				XmlFile.Write(xDocument, File);
 				return RebootFlags.NoReboot;
 			}
 			catch (Exception exception)
